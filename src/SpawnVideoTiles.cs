@@ -171,6 +171,7 @@ public class SpawnVideoTiles : MonoBehaviour
             vid.GetComponent<VideoLocation>().videoFileName = video.videoPath;
             vid.GetComponent<VideoLocation>().isURL = video.isURL;
             spawnedVideoTiles.Add(vid);
+            video.spawnedTiles.Add(vid);
 
             // After 34 tiles the coroutine waits until the user scrolls near the end, then spawns
             // the next 34.

@@ -111,6 +111,7 @@ public class VideoDatabase : MonoBehaviour
         SortFilesIntoVideos();
 
         player = gameObject.AddComponent<VideoPlayer>();
+        StartCoroutine(SetVideoLengths(videos));
     }
 
     /// <summary>
