@@ -267,6 +267,10 @@ public class Host
         {
             return "[" + string.Join(", ", list.Cast<object>().Select(Describe)) + "]";
         }
+        if (value != null && value.GetType().IsSerializable && value.GetType().IsClass && !(value is string))
+        {
+            return JsonUtility.ToJson(value);
+        }
         return value == null ? "null" : value.ToString();
     }
 

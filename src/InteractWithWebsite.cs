@@ -57,6 +57,8 @@ public class InteractWithWebsite : MonoBehaviour
     {
         howManyURLsAreThere = 2;
         videoDatabase.ReadInDatabaseFile();
+        UpdateDatabaseFromWebsite(df1080URL, 0);
+        UpdateDatabaseFromWebsite(df4KURL, 1);
     }
 
     public void UpdateDatabaseFromWebsite(string webpageurl, int listIndex)
@@ -193,9 +195,9 @@ public class InteractWithWebsite : MonoBehaviour
                 Video video = new Video();
                 video.videoName = title;
                 video.thumbnailName = "https:/" + imagePath;
-                // Builds a day/month/year string from fixed offsets in the path, so it assumes a
-                // "/YYYY/MM/DD" shape. For example, "/2021/06/01..." gives "01/06/2021".
-                video.YearMonthDayHourMinute = partialURL.Substring(9, 2) + "/" + partialURL.Substring(6, 2) + "/" + partialURL.Substring(1, 4);
+                // Builds the date from fixed offsets in the path, so it assumes a "/YYYY/MM/DD" shape,
+                // and writes it with ToString() so that DateTimeConversion's "G" parse reads it back.
+                video.YearMonthDayHourMinute = new DateTime(int.Parse(partialURL.Substring(1, 4)), int.Parse(partialURL.Substring(6, 2)), int.Parse(partialURL.Substring(9, 2))).ToString();
                 video.videoSitePagePath = partialURL;
 
                 videos.Add(video);
