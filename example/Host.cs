@@ -94,11 +94,12 @@ public class Host
         return true;
     }
 
-    // NAME is the first active object of that name, else the first inactive one; NAME#K the K-th active one.
+    // NAME is the first active object of that name, else the first inactive one outside the prefabs;
+    // NAME#K the K-th active one.
     public GameObject Find(string name)
     {
         string[] parts = name.Split('#');
-        GameObject[] named = EngineLoop.objects.Where(o => o.name == parts[0] && RootOf(o).activeSelf).ToArray();
+        GameObject[] named = EngineLoop.objects.Where(o => o.name == parts[0] && RootOf(o).name != "Prefabs").ToArray();
         GameObject[] active = named.Where(o => o.activeInHierarchy).ToArray();
         if (parts.Length > 1)
         {

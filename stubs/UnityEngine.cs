@@ -423,6 +423,7 @@ namespace UnityEngine
         internal static List<Behaviour> behaviours = new List<Behaviour>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<AsyncOperation> operations = new List<AsyncOperation>();
+        // Animation events, sent after the next frame's Update as the animation update does.
         internal static List<Action> nextFrame = new List<Action>();
         internal static int frameCount;
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
@@ -454,9 +455,8 @@ namespace UnityEngine
                 operations.Remove(operation);
                 Call(operation.Finish);
             }
-            List<Action> actions = nextFrame;
+            List<Action> animationEvents = nextFrame;
             nextFrame = new List<Action>();
-            actions.ForEach(Call);
             for (int i = 0; i < behaviours.Count; i++)
             {
                 Behaviour behaviour = behaviours[i];
@@ -467,6 +467,7 @@ namespace UnityEngine
                 }
             }
             SendToStarted("Update");
+            animationEvents.ForEach(Call);
             foreach (Coroutine coroutine in coroutines.ToList())
             {
                 if (coroutine.stopped || !coroutine.owner || !coroutine.owner.gameObject.activeInHierarchy || (!coroutine.IsWaiting() && !coroutine.Step()))
