@@ -543,7 +543,7 @@ namespace UnityEngine
         }
 
         // Calls the script's method of that name, if it has one, as Unity's messages do.
-        public static void Send(Component target, string message)
+        internal static void Send(Component target, string message)
         {
             Type type = target.GetType();
             if (!messages.TryGetValue((type, message), out MethodInfo method))
@@ -603,9 +603,7 @@ namespace UnityEngine
 
     public enum FullScreenMode
     {
-        ExclusiveFullScreen,
         FullScreenWindow,
-        MaximizedWindow,
         Windowed
     }
 
@@ -870,15 +868,7 @@ namespace UnityEngine.Rendering
 {
     public enum CompareFunction
     {
-        Disabled,
-        Never,
-        Less,
-        Equal,
-        LessEqual,
-        Greater,
-        NotEqual,
-        GreaterEqual,
-        Always
+        NotEqual = 6
     }
 }
 
