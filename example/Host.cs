@@ -60,7 +60,14 @@ public class Host
                     waitUntil = clock.Elapsed.TotalSeconds + double.Parse(words[1], CultureInfo.InvariantCulture);
                     continue;
                 }
-                Console.Write(host.Execute(command));
+                try
+                {
+                    Console.Write(host.Execute(command));
+                }
+                catch (Exception exception)
+                {
+                    Console.WriteLine(exception.GetType().Name + ": " + exception.Message);
+                }
             }
             else if (inputEnded && lines.IsEmpty && clock.Elapsed.TotalSeconds >= waitUntil)
             {
@@ -151,6 +158,10 @@ public class Host
             Input.mousePosition = new UnityEngine.Vector3(Number(words[1]), Number(words[2]), 0);
             return "";
         }
+        if (!new[] { "inspect", "click", "type", "slide", "point", "scroll", "drag" }.Contains(command))
+        {
+            return "unknown command " + command + "\n";
+        }
         GameObject target = words.Length > 1 ? Find(words[1]) : null;
         if (target == null)
         {
@@ -217,8 +228,6 @@ public class Host
                 }
                 data.pointerDrag?.GetComponent<ScrollRect>()?.OnDrag(data);
                 break;
-            default:
-                return "unknown command " + command + "\n";
         }
         return "";
     }

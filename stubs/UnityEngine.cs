@@ -79,7 +79,7 @@ namespace UnityEngine
                 }
             }
             clone.transform.SetParent(parent);
-            if (clone.activeInHierarchy && !(parent is null))
+            if (clone.activeInHierarchy)
             {
                 EngineLoop.Activate(clone);
             }
