@@ -37,14 +37,29 @@ public class SiteTests
         return Media.Start(streamingAssets, folder + "/missing", "--site", "file://" + folder + "/1080.html", "file://" + folder + "/4k.html", "--api", "file://" + folder + "/token.json");
     }
 
-    static void WaitForTiles(Host host, int count)
+    string DatabasePath
     {
-        Media.WaitFor(host, () => Media.Shown(host, "Title").Count == count && !host.Find("Manager").GetComponent<SwitchMainWindows>().refreshWindow);
+        get { return streamingAssets + "/VideoDatabase.json"; }
+    }
+
+    // Until the database file is written and the window shows that many tiles.
+    void WaitForTiles(Host host, int count)
+    {
+        Media.WaitFor(host, () => File.Exists(DatabasePath) && !host.Find("VideoDatabase").GetComponent<VideoDatabase>().writeDatabase
+            && Media.Shown(host, "Title").Count == count && !host.Find("Manager").GetComponent<SwitchMainWindows>().refreshWindow);
+    }
+
+    // Once an update has read the database file, it is removed so that its writing shows.
+    Host StartUpdate()
+    {
+        Host host = Start();
+        File.Delete(DatabasePath);
+        return host;
     }
 
     VideoListToBeWritten DatabaseFile()
     {
-        return UnityEngine.JsonUtility.FromJson<VideoListToBeWritten>(File.ReadAllText(streamingAssets + "/VideoDatabase.json"));
+        return UnityEngine.JsonUtility.FromJson<VideoListToBeWritten>(File.ReadAllText(DatabasePath));
     }
 
     [Fact]
@@ -68,7 +83,7 @@ public class SiteTests
         WaitForTiles(Start(), 6);
         hd.Insert(0, Entry("2021/07/04", "hd-d"));
 
-        Host host = Start();
+        Host host = StartUpdate();
         WaitForTiles(host, 7);
 
         Assert.Equal(new[] { "hd-d" }.Concat(firstSix), Media.Shown(host, "Title"));
@@ -80,7 +95,7 @@ public class SiteTests
     {
         WaitForTiles(Start(), 6);
 
-        Host host = Start();
+        Host host = StartUpdate();
         WaitForTiles(host, 6);
 
         Assert.Equal(firstSix, Media.Shown(host, "Title"));
@@ -98,6 +113,7 @@ public class SiteTests
         host.Execute("click SettingsButton");
         host.Execute("click CheckSiteButton");
         host.Execute("click HomeButton");
+        File.Delete(DatabasePath);
         WaitForTiles(host, 7);
 
         Assert.Equal("uhd-d", Media.Shown(host, "Title")[0]);
