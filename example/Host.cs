@@ -129,7 +129,7 @@ public class Host
     {
         string[] words = line.Trim().Split(' ');
         string command = words[0];
-        if (command == "" || command == "quit")
+        if (command == "")
         {
             return "";
         }

@@ -401,7 +401,7 @@ namespace UnityEngine
     public class AsyncOperation
     {
         internal Task task;
-        public bool isDone { get; internal set; }
+        internal bool isDone;
         public event Action<AsyncOperation> completed;
 
         internal void Finish()
