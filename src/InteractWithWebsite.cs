@@ -79,6 +79,7 @@ public class InteractWithWebsite : MonoBehaviour
             Thread t2 = new Thread(() => CreateVideosFromWebsite(website, webpageurl, listIndex, HowManyVideosToAdd));
 
             t2.Start();
+            uwr.Dispose();
 
         };
     }
@@ -86,22 +87,28 @@ public class InteractWithWebsite : MonoBehaviour
     /// <summary>
     /// Counts the "title" occurrences that come before the newest stored entry's page path, which
     /// gives the number of newer entries on the page. For example, three titles before it gives 3.
+    /// Without it on the page, -1 is returned.
     /// </summary>
     public int CountVideosToAdd(string website, int listIndex)
     {
         string videoSitePagePath;
         if (listIndex == 0)
         {
-            // Assumes the list already holds at least one entry, since index 0 is read directly.
-            videoSitePagePath = videoDatabase.lowResVideos[0].videoSitePagePath;
+            // An empty list has no newest entry, which leaves the path unset.
+            videoSitePagePath = videoDatabase.lowResVideos.Count > 0 ? videoDatabase.lowResVideos[0].videoSitePagePath : null;
         }
         else
         {
-            videoSitePagePath = videoDatabase.highResVideos[0].videoSitePagePath;
+            videoSitePagePath = videoDatabase.highResVideos.Count > 0 ? videoDatabase.highResVideos[0].videoSitePagePath : null;
         }
 
-        // If the path is not found, IndexOf returns -1 and Substring throws.
-        int vspIndex = website.IndexOf(videoSitePagePath);
+        // With no newest entry on the page (it dropped off, or the request failed), every entry is
+        // new, so -1 has the whole page parsed as on a first run.
+        int vspIndex = videoSitePagePath == null ? -1 : website.IndexOf(videoSitePagePath);
+        if (vspIndex == -1)
+        {
+            return -1;
+        }
         int HowManyVideosToAdd = Regex.Matches(website.Substring(0, vspIndex), "\"title\"").Count;
         return HowManyVideosToAdd;
     }
@@ -116,6 +123,7 @@ public class InteractWithWebsite : MonoBehaviour
         uwr.SendWebRequest().completed += (AsyncOperation pOperation) =>
         {
             File.WriteAllText(Application.streamingAssetsPath + "/dfsite1080.html", uwr.downloadHandler.text);
+            uwr.Dispose();
         };
     }
 
@@ -132,6 +140,7 @@ public class InteractWithWebsite : MonoBehaviour
             Thread t2 = new Thread(() => CreateVideosFromWebsite(website, webpageurl, listIndex, -1));
 
             t2.Start();
+            uwr.Dispose();
 
         };
     }
@@ -141,7 +150,14 @@ public class InteractWithWebsite : MonoBehaviour
     /// </summary>
     void CreateVideosFromWebsite(string website, string dfURL, int listIndex, int howManyToAdd)
     {
-        websiteVideos.Clear();
+        // Only the first page of a round empties the list, so the other page's entries stay.
+        lock (finishedAssemblingVideos)
+        {
+            if (finishedAssemblingVideos.Count == 0)
+            {
+                websiteVideos.Clear();
+            }
+        }
         List<WebsiteVideo> websiteVideosList = new List<WebsiteVideo>();
         List<Video> videos = new List<Video>();
 
@@ -206,41 +222,46 @@ public class InteractWithWebsite : MonoBehaviour
             currentIndex = titleIndex;
         }
 
-        websiteVideos.AddRange(websiteVideosList);
-        // One flag is recorded per finished page; the merge below runs only when every page has
-        // reported.
-        finishedAssemblingVideos.Add(true);
-
-        if (listIndex == 0)
+        // Both pages' threads can get here together, so the lists and the count change under one
+        // lock and the merge runs once, after both pages.
+        lock (finishedAssemblingVideos)
         {
-            videoDatabase.lowResVideos.AddRange(videos);
-            // Kept newest first, which CountVideosToAdd depends on when it reads index 0 as the
-            // latest entry.
-            videoDatabase.lowResVideos = videoDatabase.lowResVideos.OrderByDescending(e => e.DateTimeConversion()).ToList();
-        }
-        else
-        {
-            videoDatabase.highResVideos.AddRange(videos);
-            videoDatabase.highResVideos = videoDatabase.highResVideos.OrderByDescending(e => e.DateTimeConversion()).ToList();
-        }
+            websiteVideos.AddRange(websiteVideosList);
+            // One flag is recorded per finished page; the merge below runs only when every page has
+            // reported.
+            finishedAssemblingVideos.Add(true);
 
-        if (finishedAssemblingVideos.Count == howManyURLsAreThere)
-        {
-            // The combined list is rebuilt from both resolutions and sorted by date, then flagged
-            // for writing and a UI refresh.
-            videoDatabase.videos.Clear();
-            videoDatabase.videos.AddRange(videoDatabase.highResVideos);
-            videoDatabase.videos.AddRange(videoDatabase.lowResVideos);
+            if (listIndex == 0)
+            {
+                videoDatabase.lowResVideos.AddRange(videos);
+                // Kept newest first, which CountVideosToAdd depends on when it reads index 0 as the
+                // latest entry.
+                videoDatabase.lowResVideos = videoDatabase.lowResVideos.OrderByDescending(e => e.DateTimeConversion()).ToList();
+            }
+            else
+            {
+                videoDatabase.highResVideos.AddRange(videos);
+                videoDatabase.highResVideos = videoDatabase.highResVideos.OrderByDescending(e => e.DateTimeConversion()).ToList();
+            }
 
-            videoDatabase.videos = videoDatabase.videos.OrderByDescending(e => e.DateTimeConversion()).ToList();
+            if (finishedAssemblingVideos.Count == howManyURLsAreThere)
+            {
+                // The combined list is rebuilt from both resolutions and sorted by date, then flagged
+                // for writing and a UI refresh.
+                videoDatabase.videos.Clear();
+                videoDatabase.videos.AddRange(videoDatabase.highResVideos);
+                videoDatabase.videos.AddRange(videoDatabase.lowResVideos);
 
-            videoDatabase.writeDatabase = true;
+                videoDatabase.videos = videoDatabase.videos.OrderByDescending(e => e.DateTimeConversion()).ToList();
 
-            // The flags are reset so a later round of fetches can count from zero again.
-            finishedAssemblingVideos.Clear();
+                videoDatabase.writeDatabase = true;
 
-            mainWindows.interactWithSite = false;
-            mainWindows.refreshWindow = true;
+                // The flags are reset so a later round of fetches can count from zero again.
+                finishedAssemblingVideos.Clear();
+
+                mainWindows.interactWithSite = false;
+                mainWindows.refreshWindow = true;
+            }
         }
     }
 }

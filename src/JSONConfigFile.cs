@@ -37,6 +37,15 @@ public class JSONConfigFile : MonoBehaviour
         // never called here.
         ConfigFileOutput configOutput = JsonUtility.FromJson<ConfigFileOutput>(contents);
 
+        // Sprites are stored as this session's instance IDs, which a later launch cannot read, so
+        // each navigator takes its images from the inspector's navigator of the same name.
+        foreach (VideoNav nav in configOutput.videoNavs)
+        {
+            VideoNav inspectorNav = videoDatabase.videoNavs.Find(e => e.navigatorName == nav.navigatorName) ?? new VideoNav();
+            nav.navigatorImage = inspectorNav.navigatorImage;
+            nav.navigatorHeaterImage = inspectorNav.navigatorHeaterImage;
+        }
+
         // The stored values replace the inspector defaults in VideoDatabase.
         videoDatabase.databaseFolderPath = configOutput.rootFolderPath;
         videoDatabase.videoNavs = configOutput.videoNavs;

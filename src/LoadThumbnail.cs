@@ -25,10 +25,11 @@ public class LoadThumbnail : MonoBehaviour
 
     private IEnumerator ChangeImageCo()
     {
-        // customTextureFilename is passed as the URL itself; GetFileLocation is not applied to it.
+        // A URL is passed as it is; a file name or path goes through GetFileLocation, which keeps a
+        // full path and puts a bare name under streaming assets.
         if (customTextureFilename != null && customTextureFilename != "")
         {
-            using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(customTextureFilename))
+            using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(customTextureFilename.Contains("://") ? customTextureFilename : GetFileLocation(customTextureFilename)))
             {
                 yield return www.SendWebRequest();
 

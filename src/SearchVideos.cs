@@ -56,7 +56,7 @@ public class SearchVideos : MonoBehaviour
             spawnVideo.DeactivateCoroutines();
         }
 
-        spawnVideo.activeCoroutines.Add(StartCoroutine(spawnVideo.SpawnVideos(temp, true)));
+        spawnVideo.activeCoroutines.Add(spawnVideo.StartCoroutine(spawnVideo.SpawnVideos(temp, true)));
     }
 
     /// <summary>

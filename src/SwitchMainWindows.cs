@@ -58,7 +58,7 @@ public class SwitchMainWindows : MonoBehaviour
                 component.DeactivateCoroutines();
             }
 
-            component.activeCoroutines.Add(StartCoroutine(component.SpawnVideos(component.videoDatabase.videos, true)));
+            component.activeCoroutines.Add(component.StartCoroutine(component.SpawnVideos(component.videoDatabase.videos, true)));
         }
     }
 

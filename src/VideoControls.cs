@@ -32,9 +32,10 @@ public class VideoControls : MonoBehaviour
     {
         GetInput();
 
-        // Seek ends once the player reports a frame past the target that differs from the frame at
-        // release, so the overlay stays up until the new position is actually decoded.
-        if (seeking && videoPlayer.frame > seekSetFrame && videoPlayer.frame != seekCurFrame)
+        // Seek ends once the player reports a frame that differs from the frame at release and is
+        // past the target; a paused or ended player brings no later frame, so there any new frame
+        // will do. The overlay stays up until the new position is actually decoded.
+        if (seeking && videoPlayer.frame != seekCurFrame && (videoPlayer.frame > seekSetFrame || !videoPlayer.isPlaying))
         {
             seeking = false;
             seekingBackground.SetActive(false);

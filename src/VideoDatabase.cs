@@ -146,8 +146,8 @@ public class VideoDatabase : MonoBehaviour
             foreach (FileInfo file in currentDirectory.GetFiles("*.*"))
             {
                 // Drops the last four characters as the extension, which fits ".mp4" but not
-                // longer extensions such as ".jpeg".
-                string fileName = file.Name.Substring(0, file.Name.Length - 4);
+                // longer extensions such as ".jpeg"; a shorter name leaves an empty one.
+                string fileName = file.Name.Substring(0, Math.Max(file.Name.Length - 4, 0));
                 string filePath = file.FullName;
                 string dateTime = file.CreationTime.ToString();
                 List<string> seperatedTerms = fileName.Split(' ').ToList();

@@ -17,7 +17,9 @@ public class LibraryTests
     [Fact]
     public void ScanShowsEveryVideoNewestFirstWithItsImage()
     {
-        Host host = Media.Start(null, Media.Library());
+        string library = Media.Library();
+        File.WriteAllText(library + "/a/ab", "a name shorter than an extension");
+        Host host = Media.Start(null, library);
         Media.WaitFor(host, () => !Media.Shown(host, "Thumbnail").Contains("texture=null"));
 
         Assert.Equal(newestFirst, Media.Shown(host, "Title"));
@@ -45,10 +47,13 @@ public class LibraryTests
         string other = Media.NewFolder();
         Media.Video(other + "/other clip.mp4", 1280, 720, 1, DateTime.Now);
         Media.WriteSettings(streamingAssets, other, Media.Navigator(Media.List("other")));
-        Host host = Media.Start(streamingAssets, Media.Library());
+        // The inspector gives the navigator of the same name its icon.
+        Host host = new Host(new[] { Media.Library() });
+        Database(host).videoNavs.Add(new VideoNav { navigatorName = "Clips", navigatorImage = new Sprite { name = "Clips icon" } });
+        host.Frame();
 
         Assert.Equal(new[] { "other clip" }, Media.Shown(host, "Title"));
-        Assert.NotNull(host.Find("NavButton(Clone)"));
+        Assert.Equal(new[] { "sprite=Clips icon" }, Media.Shown(host, "Icon"));
     }
 
     [Fact]
@@ -184,6 +189,13 @@ public class LibraryTests
 
         Assert.True(logged);
         Assert.Equal(new[] { "texture=null" }, Media.Shown(host, "Thumbnail"));
+
+        // A bare file name is read from streaming assets.
+        File.WriteAllText(Application.streamingAssetsPath + "/Image2.png", "image");
+        LoadThumbnail thumbnail = host.Find("Thumbnail").GetComponent<LoadThumbnail>();
+        thumbnail.customTextureFilename = "Image2.png";
+        thumbnail.ChangeImage();
+        Media.WaitFor(host, () => Media.Shown(host, "Thumbnail").Contains("texture=Image2.png"));
     }
 
     // The most shared words win; a tie keeps the first image found, the root folder's first.

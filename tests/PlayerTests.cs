@@ -72,14 +72,22 @@ public class PlayerTests
         Assert.False(host.Find("Seeking").activeSelf);
     }
 
-    // The overlay waits for a frame past the target, which the end of the clip never gives.
+    // 0.4 of 3 s lands at 1 s, frame 25, before the target frame 30: playing, the overlay waits for
+    // a frame past the target; paused, the new frame ends it.
     [Fact]
-    public void SeekingStaysWhileTheFrameHasNotPassedTheTarget()
+    public void SeekingWaitsForTheTargetWhilePlayingAndNotWhenPaused()
     {
-        host.Execute("slide SeekSlider 1");
-        host.Execute("wait 0.5");
-
+        host.Execute("slide SeekSlider 0.4");
+        host.Frame();
         Assert.True(host.Find("Seeking").activeSelf);
+        host.Execute("wait 0.5");
+        Assert.False(host.Find("Seeking").activeSelf);
+
+        host.Execute("key PlayPause");
+        host.Execute("slide SeekSlider 0.4");
+        host.Frame();
+        Assert.False(host.Find("Seeking").activeSelf);
+        Assert.False(host.Find("Video").GetComponent<VideoControls>().beingDragged);
     }
 
     [Fact]

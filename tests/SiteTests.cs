@@ -88,6 +88,13 @@ public class SiteTests
 
         Assert.Equal(new[] { "hd-d" }.Concat(firstSix), Media.Shown(host, "Title"));
         Assert.Equal(new[] { "hd-d", "hd-c", "hd-b", "hd-a" }, DatabaseFile().lowResVideos.Select(v => v.videoName));
+
+        // When the newest stored entry is no longer on the page, all of the page is new.
+        hd.Clear();
+        hd.Add(Entry("2021/09/01", "hd-f"));
+        hd.Add(Entry("2021/08/01", "hd-e"));
+        WaitForTiles(StartUpdate(), 9);
+        Assert.Equal(new[] { "hd-f", "hd-e", "hd-d", "hd-c", "hd-b", "hd-a" }, DatabaseFile().lowResVideos.Select(v => v.videoName));
     }
 
     [Fact]
@@ -128,6 +135,11 @@ public class SiteTests
         WaitForTiles(host, 3);
 
         Assert.Equal(new[] { "uhd-c", "uhd-b", "uhd-a" }, Media.Shown(host, "Title"));
+
+        // A later run has no stored 1080p entry to count from, so it takes the whole page.
+        host = StartUpdate();
+        WaitForTiles(host, 6);
+        Assert.Equal(firstSix, Media.Shown(host, "Title"));
     }
 
     [Fact]
