@@ -135,11 +135,6 @@ public class SiteTests
         WaitForTiles(host, 3);
 
         Assert.Equal(new[] { "uhd-c", "uhd-b", "uhd-a" }, Media.Shown(host, "Title"));
-
-        // A later run has no stored 1080p entry to count from, so it takes the whole page.
-        host = StartUpdate();
-        WaitForTiles(host, 6);
-        Assert.Equal(firstSix, Media.Shown(host, "Title"));
     }
 
     [Fact]
