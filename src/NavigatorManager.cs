@@ -24,10 +24,10 @@ public class NavigatorManager : MonoBehaviour
         {
 
             GameObject spawnedNav = Instantiate(navigatorPrefab, navigatorContainer.transform);
-            GameObject spawnedNavButton = Instantiate(navigatorButtonPrefab, navigatorButtonContainer.transform.transform);
+            GameObject spawnedNavButton = Instantiate(navigatorButtonPrefab, navigatorButtonContainer.transform);
             // The child that was last before this spawn is moved back to the end, so it stays
             // after all spawned buttons.
-            navigatorButtonContainer.transform.GetChild(navigatorButtonContainer.transform.childCount - 2).transform.SetAsLastSibling();
+            navigatorButtonContainer.transform.GetChild(navigatorButtonContainer.transform.childCount - 2).SetAsLastSibling();
 
             NavigatorProperties navigatorProperties = spawnedNav.GetComponent<NavigatorProperties>();
             navigatorProperties.navigatorIndex = index - startIndex;
@@ -35,7 +35,6 @@ public class NavigatorManager : MonoBehaviour
             navigatorProperties.headerImage = videoNav.navigatorHeaterImage;
 
             Image[] images = spawnedNavButton.GetComponentsInChildren<Image>();
-            images = spawnedNavButton.GetComponentsInChildren<Image>();
             Button button = spawnedNavButton.GetComponent<Button>();
             // Index 1 picks the second Image found, skipping the button's own Image at index 0.
             images[1].sprite = videoNav.navigatorImage;

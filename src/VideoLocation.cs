@@ -24,7 +24,7 @@ public class VideoLocation : MonoBehaviour
     /// </summary>
     public void OnPointerDownDelegate()
     {
-        SwitchImages[] images = Resources.FindObjectsOfTypeAll<SwitchImages>() as SwitchImages[];
+        SwitchImages[] images = Resources.FindObjectsOfTypeAll<SwitchImages>();
         foreach(SwitchImages image in images)
         {
             if (image.gameObject.tag == "PlayPause")
