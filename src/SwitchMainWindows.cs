@@ -32,8 +32,8 @@ public class SwitchMainWindows : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows only the chosen window and restarts tile fills for every spawner inside it; the
-    /// coroutines run on this component, so disabling a spawner does not stop them.
+    /// Shows only the chosen window and restarts tile fills for every spawner inside it; each
+    /// fill runs on its spawner, so deactivating a spawner's object stops it.
     /// </summary>
     public void SwitchWindow(int windowIndex)
     {
