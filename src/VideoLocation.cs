@@ -29,7 +29,7 @@ public class VideoLocation : MonoBehaviour
         {
             if (image.gameObject.tag == "PlayPause")
             {
-                image.GetComponent<SwitchImages>().SetImage(0);
+                image.SetImage(0);
             }
         }
         GetComponentInParent<PlayVideo>().PlayVideoFile(this.videoFileName, isURL);
